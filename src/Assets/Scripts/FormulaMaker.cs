@@ -1965,7 +1965,7 @@ public class FormulaMaker : MonoBehaviour
 				return;
 			}
 
-			if (UIObjects[27].GetComponent<InputField>().text.Replace(" ", string.Empty) != string.Empty && EditingVar.IsVector)
+			if (UIObjects[27].GetComponent<InputField>().text.Replace(" ", string.Empty) != string.Empty && !EditingVar.IsVector)
 			{
 				VarName = VarName + "_" + UIObjects[27].GetComponent<InputField>().text;
 			}
