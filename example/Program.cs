@@ -21,9 +21,7 @@ public static class Program
   key NAME          press a key (KeyCode name, e.g. Space) for the next frame
   axis NAME V       hold an input axis (e.g. axis Horizontal 1)
   show PATH [DEPTH] the object and its children: active, text, position, size, scale, colour
-  vars              the level's variables (ObjectManager)
-  complete N        mark level N completed and save (the game has no level goals yet)
-  load N            load scene N (0 menu, 1 tutorial, 2 level) at the end of the next frame
+  complete N        mark level N completed and save (a level finished in an earlier play; the game has no level goals)
   help | quit";
     public const string Paths = @"PATH: names from a root, e.g. Canvas/Start/Play; Name[k] is the k-th child so named (Canvas/Panel/Entry[2]),
 #k the k-th child; a path's last part alone (Play, Editor/Accept) works when it names one object.
@@ -32,7 +30,7 @@ Menu: Canvas/Start/{Play,Settings}, Canvas/Intro/Panel/Continue, Canvas/Settings
   Canvas/ReplayDialog/{Replay,Experiment,Back}, Canvas/ResetDialog/{Yes,No}, Canvas/Congrats/Box/OK, Canvas/Field (arrows).
 Level: Canvas/{Play,Stop,Back,NewVar,ShowF,ShowL}, Canvas/Panel/Entry[k], Canvas/FormulaMaker/CreateVar/{Name,Subscript,
   Scalar,Vector,Slider,Min,Max,Accept,Cancel}, Canvas/FormulaMaker/Editor/{Tab1..Tab4,Del,Undo,Redo,Accept,Cancel},
-  .../Editor/Keypad/Pages/{Vars/VarBar/VarButton[k]/Button, Nums/{Number,Set}, Ops/{Plus,Minus,Times,Divide,Power},
+  .../Editor/Keypad/Pages/{Vars/VarBar/VarButton[k]/Button, Nums/{Number,Set}, Ops/{Plus,Minus,Divide,Power},
   Funcs/Functions/{Sin,Cos,Tan,Sqrt,Bracket}, Funcs/Vector}; the formula's pieces and their cursor covers:
   show Editor/Display, then e.g. click Display/Equals/Cover. Overlays: Canvas/Overlays/{F Arrow,L Bar}.
 World: Main Camera, Box, Finish, Wall, Flag, Planet, Player, Earth/Moon. Tutorial (scene 1): Canvas/Tutorial/{Next,Box}.";
@@ -139,17 +137,12 @@ public class Player
                     GameObject g = Find(deep ? string.Join(" ", w.Skip(1).Take(w.Length - 2)) : Rest(1));
                     if (g != null) Show(g.transform, 0, deep ? depth : int.MaxValue, "");
                     break;
-                case "vars": Vars(); break;
                 case "complete":
                     int id = int.Parse(w[1]);
                     LevelManager.Main.Levels[id].Completed = w.Length < 3 || w[2] != "0";
                     LevelManager.Main.Save();
                     if (MainMenu.Main != null) MainMenu.Main.SetCompletes();
                     Out.WriteLine("level " + id + " completed = " + LevelManager.Main.Levels[id].Completed);
-                    break;
-                case "load":
-                    SceneManager.LoadScene(int.Parse(w[1]));
-                    Out.WriteLine("scene " + w[1] + " loads at the end of the next frame");
                     break;
                 default: Out.WriteLine("unknown command " + cmd + " (try help)"); break;
             }
@@ -274,19 +267,6 @@ public class Player
             names[c.name] = k + 1;
             Show(c, depth + 1, max, same > 1 ? c.name + "[" + k + "]" : "");
         }
-    }
-
-    void Vars()
-    {
-        if (ObjectManager.Main == null) { Out.WriteLine("no ObjectManager in this scene"); return; }
-        FormulaMaker fm = FormulaMaker.FM;
-        if (fm != null && fm.UIObjects[28].activeSelf)
-            Out.WriteLine("editing " + fm.EditingVar.Symbol + " = " + string.Join(" ", fm.EditingVar.Formula) + string.Concat(fm.EditingVar.VectorComponents.Select(
-                c => "; " + (c.Y ? "YV" : "V") + c.VectorIdentity + " = " + string.Join(" ", c.Formula))) + " (cursor " + fm.CursorPlace + " " + fm.CursorIndex + ")");
-        Out.WriteLine("simulating=" + ObjectManager.Main.Simulating);
-        foreach (Variable v in ObjectManager.Main.Variables)
-            Out.WriteLine("  " + v.Symbol + " " + v.Type + (v.IsVector ? " vector=" + V(v.VectorValue) : " value=" + F(v.Value))
-                + (v.IsFormula ? " formula=" + string.Join(" ", v.Formula) : "") + (v.Disabled ? " disabled" : "") + (v.Locked ? " locked" : ""));
     }
 
     static float P(string s) => float.Parse(s, CultureInfo.InvariantCulture);

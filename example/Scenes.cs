@@ -360,7 +360,7 @@ public static class Scenes
         u[1] = Img("NumberBlock", pages[1], 100, 0, 36, 150, Dark);
         Txt("Text", u[1].transform, 0, 0, 300, 150, "", 100);
         Btn("Set", pages[1], 500, 0, 250, 150, () => fm.NumberBoxSet());
-        string[] ops = { "Plus", "+", "Minus", "-", "Times", "*", "Divide", "/", "Power", "^" };
+        string[] ops = { "Plus", "+", "Minus", "-", "Divide", "/", "Power", "^" };
         for (int i = 0; i < ops.Length; i += 2) { string op = ops[i + 1]; Btn(ops[i], pages[2], -600 + 150 * i, 0, 250, 150, () => fm.InsertStuff(op)); }
         var funcs = UI("Functions", pages[3], -300, 0, 1200, 150).transform;
         string[] fns = { "Sin", "sin", "Cos", "cos", "Tan", "tan", "Sqrt", "Sqrt", "Bracket", "Bracket" };

@@ -94,6 +94,9 @@ public class ObjectManager : MonoBehaviour
         }
         Simulating = false;
         OnInstantStopSimulateAct.Invoke();
+        // The stop handlers switch variables back on: show their values again.
+        ComputeValues(false);
+        HandOnValues();
     }
 
     public void SetupVariables()
