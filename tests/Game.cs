@@ -11,7 +11,8 @@ public static class Game
 {
     public static readonly StringWriter Log = new StringWriter();
 
-    static Game()
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void KeepSaveAside()
     {
         Environment.SetEnvironmentVariable("PRINCIPIA_PREFS", Path.Combine(Path.GetTempPath(), "principia-tests-" + Environment.ProcessId + ".json"));
     }
