@@ -42,7 +42,7 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 start = Vector3.zero;
-            return DOTweenComponent.Add(target, duration, () => start = target.position,
+            return TweenRunner.Add(target, duration, () => start = target.position,
                 t => target.position = Vector3.Lerp(start, endValue, t));
         }
 
@@ -54,36 +54,36 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 start = Vector3.zero;
-            return DOTweenComponent.Add(target, duration, () => start = target.localScale,
+            return TweenRunner.Add(target, duration, () => start = target.localScale,
                 t => target.localScale = Vector3.Lerp(start, endValue, t));
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
             float start = 0;
-            return DOTweenComponent.Add(target, duration, () => start = target.anchoredPosition.x,
+            return TweenRunner.Add(target, duration, () => start = target.anchoredPosition.x,
                 t => target.anchoredPosition = new Vector2(start + (endValue - start) * t, target.anchoredPosition.y));
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
             float start = 0;
-            return DOTweenComponent.Add(target, duration, () => start = target.anchoredPosition.y,
+            return TweenRunner.Add(target, duration, () => start = target.anchoredPosition.y,
                 t => target.anchoredPosition = new Vector2(target.anchoredPosition.x, start + (endValue - start) * t));
         }
 
         public static Tweener DOColor(this Image target, Color endValue, float duration)
         {
             Color start = Color.white;
-            return DOTweenComponent.Add(target, duration, () => start = target.color,
+            return TweenRunner.Add(target, duration, () => start = target.color,
                 t => target.color = Color.Lerp(start, endValue, t));
         }
     }
 
     // The hidden object that updates every running tween once a frame.
-    public class DOTweenComponent : MonoBehaviour
+    public class TweenRunner : MonoBehaviour
     {
-        static DOTweenComponent Instance;
+        static TweenRunner Instance;
         static readonly List<Tween> Tweens = new List<Tween>();
 
         internal static Tweener Add(UnityEngine.Object target, float duration, Action begin, Action<float> apply)
@@ -92,9 +92,9 @@ namespace DG.Tweening
             {
                 // First tween, or the old runner was destroyed (its tweens went with the objects they moved).
                 Tweens.Clear();
-                GameObject runner = new GameObject("[DOTween]");
+                GameObject runner = new GameObject("Tween runner");
                 DontDestroyOnLoad(runner);
-                Instance = runner.AddComponent<DOTweenComponent>();
+                Instance = runner.AddComponent<TweenRunner>();
             }
             Tweener tween = new Tweener { Target = target, Duration = duration, Begin = begin, Apply = apply };
             Tweens.Add(tween);

@@ -23,7 +23,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => o is Object u ? this == u : o is null && Destroyed;
         public override int GetHashCode() => Id;
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -39,8 +38,6 @@ namespace UnityEngine
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.Persistent = true;
         }
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         // Copies the hierarchy and its components; references inside the copy point into the copy.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -90,7 +87,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, new Transform())
         {
             foreach (Type t in components) AddComponent(t);
@@ -191,7 +187,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         internal virtual Component Copy()
         {
             var c = (Component)MemberwiseClone();
@@ -236,8 +231,6 @@ namespace UnityEngine
             if (Host.Step(co)) Host.Coroutines.Add(co);
             return co;
         }
-        public void StopCoroutine(Coroutine co) => Host.Coroutines.Remove(co);
-        public void StopAllCoroutines() => Host.Coroutines.RemoveAll(c => c.Owner == this);
     }
 
     public enum Space { World, Self }
@@ -297,7 +290,6 @@ namespace UnityEngine
             get => new Vector3(0, 0, Wrap(WorldAngle));
             set => angle = value.z - (Parent == null ? 0 : Parent.WorldAngle);
         }
-        public Vector3 localEulerAngles { get => new Vector3(0, 0, Wrap(angle)); set => angle = value.z; }
         public Vector3 up
         {
             get => Rotate(Vector3.up, WorldAngle);

@@ -24,7 +24,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public Rigidbody2D attachedRigidbody
         {
             get
@@ -34,7 +33,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        internal Vector2 Center => transform.TransformPoint(offset);
+        internal Vector2 Center => transform.position;
         internal Vector2 Scale { get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
     }
 
@@ -52,8 +51,6 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider;
-        public GameObject gameObject => collider.gameObject;
         public Vector2 relativeVelocity;
     }
 
@@ -104,8 +101,8 @@ namespace UnityEngine
                     else
                     {
                         Vector2 va = ra == null ? Vector2.zero : ra.velocity, vb = rb == null ? Vector2.zero : rb.velocity;
-                        Tell(a, "OnCollisionEnter2D", new Collision2D { collider = b, relativeVelocity = vb - va });
-                        Tell(b, "OnCollisionEnter2D", new Collision2D { collider = a, relativeVelocity = va - vb });
+                        Tell(a, "OnCollisionEnter2D", new Collision2D { relativeVelocity = vb - va });
+                        Tell(b, "OnCollisionEnter2D", new Collision2D { relativeVelocity = va - vb });
                     }
                 }
             Touching = now;

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => Calls.Add(call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke() { foreach (UnityAction call in Calls.ToList()) call(); }
     }
 
@@ -24,7 +23,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => Calls.Add(call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke(T0 arg) { foreach (UnityAction<T0> call in Calls.ToList()) call(arg); }
     }
 }
@@ -35,13 +33,9 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
+    public class Image : Graphic { }
 
     public class Text : Graphic
     {
@@ -118,7 +112,7 @@ namespace UnityEngine.EventSystems
                 Vector2 half = new Vector2(Math.Abs(rt.sizeDelta.x * s.x), Math.Abs(rt.sizeDelta.y * s.y)) / 2;
                 Vector2 p = eventData.position;
                 if (Math.Abs(p.x - c.x) <= half.x && Math.Abs(p.y - c.y) <= half.y)
-                    raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
+                    raycastResults.Add(new RaycastResult());
             }
         }
     }
@@ -129,25 +123,19 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-    }
+    public struct RaycastResult { }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public int buildIndex;
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone;
-    }
+    public class AsyncOperation { }
 
     // The host registers a builder for each build index; a load takes effect at the end of the frame.
     public static class SceneManager
