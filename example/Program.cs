@@ -20,6 +20,9 @@ public static class Program
   scroll V          turn the scroll wheel for the next frame
   key NAME          press a key (KeyCode name, e.g. Space) for the next frame
   axis NAME V       hold an input axis (e.g. axis Horizontal 1)
+  touch X Y [X2 Y2] put one or two fingers at screen pixels from the next frame (a finger down moves there);
+                    touch alone lifts them
+  slide PATH V      drag a Slider to V (kept within its bounds); one frame runs
   show PATH [DEPTH] the object and its children: active, text, position, size, scale, colour
   complete N        mark level N completed and save (a level finished in an earlier play; the game has no level goals)
   help | quit";
@@ -28,7 +31,7 @@ public static class Program
 Menu: Canvas/Start/{Play,Settings}, Canvas/Intro/Panel/Continue, Canvas/Settings/{Reset,Website,Rate,Email,Back},
   Canvas/Tutorials/{List/Level0..3,Back,Levels}, Canvas/Levels/{List/Level4..9,Back,Tutorials},
   Canvas/ReplayDialog/{Replay,Experiment,Back}, Canvas/ResetDialog/{Yes,No}, Canvas/Congrats/Box/OK, Canvas/Field (arrows).
-Level: Canvas/{Play,Stop,Back,NewVar,ShowF,ShowL}, Canvas/Panel/Entry[k], Canvas/FormulaMaker/CreateVar/{Name,Subscript,
+Level: Canvas/{Play,Stop,Back,NewVar,ShowF,ShowL}, Canvas/Panel/Entry[k](/Slider), Canvas/FormulaMaker/CreateVar/{Name,Subscript,
   Scalar,Vector,Slider,Min,Max,Accept,Cancel}, Canvas/FormulaMaker/Editor/{Tab1..Tab4,Del,Undo,Redo,Accept,Cancel},
   .../Editor/Keypad/Pages/{Vars/VarBar/VarButton[k]/Button, Nums/{Number,Set}, Ops/{Plus,Minus,Divide,Power},
   Funcs/Functions/{Sin,Cos,Tan,Sqrt,Bracket}, Funcs/Vector}; the formula's pieces and their cursor covers:
@@ -131,6 +134,11 @@ public class Player
                     Out.WriteLine("key " + key + " (next frame)");
                     break;
                 case "axis": Input.SetAxis(w[1], P(w[2])); Out.WriteLine("axis " + w[1] + " = " + w[2]); break;
+                case "touch":
+                    Input.SetTouches(Enumerable.Range(0, (w.Length - 1) / 2).Select(k => new Vector2(P(w[2 * k + 1]), P(w[2 * k + 2]))).ToArray());
+                    Out.WriteLine(w.Length < 3 ? "fingers lifted" : "fingers at " + Rest(1) + " (next frame)");
+                    break;
+                case "slide": Slide(w.Length > 1 ? w[1] : "", P(w[2])); break;
                 case "show":
                     int depth = 0;
                     bool deep = w.Length > 2 && int.TryParse(w[w.Length - 1], out depth);
@@ -182,6 +190,19 @@ public class Player
         Out.WriteLine("typed \"" + text + "\" into " + path);
         f.onValueChanged.Invoke(text);
         f.onEndEdit.Invoke(text);
+        Frames(1);
+    }
+
+    void Slide(string path, float value)
+    {
+        GameObject g = Find(path);
+        if (g == null) return;
+        Slider s = g.GetComponent<Slider>();
+        if (s == null) { Out.WriteLine("cannot slide " + path + ": it has no Slider"); return; }
+        if (!Usable(path, g, s)) return;
+        s.value = value;
+        Out.WriteLine("slid " + path + " to " + F(s.value));
+        s.onValueChanged.Invoke(s.value);
         Frames(1);
     }
 
@@ -252,6 +273,7 @@ public class Player
         if (g.GetComponent<InputField>() is InputField f) sb.Append(" field=\"").Append(f.text).Append('"').Append(f.interactable ? "" : " (locked)");
         if (g.GetComponent<Text>() is Text x) sb.Append(" text=\"").Append(x.text).Append("\" ").Append(C(x.color));
         if (g.GetComponent<Image>() is Image i) sb.Append(" image ").Append(C(i.color)).Append(i.enabled ? "" : " (hidden)");
+        if (g.GetComponent<Slider>() is Slider sl) sb.Append(" slider=").Append(F(sl.value)).Append(" in [").Append(F(sl.minValue)).Append(", ").Append(F(sl.maxValue)).Append(']');
         if (g.GetComponent<Button>() is Button b) sb.Append(b.interactable ? " button" : " button (locked)");
         if (g.GetComponent<Rigidbody2D>() is Rigidbody2D r)
             sb.Append(" v=").Append(V(r.velocity)).Append(r.bodyType == RigidbodyType2D.Dynamic ? "" : " " + r.bodyType).Append(" mass=").Append(F(r.mass));

@@ -307,6 +307,7 @@ public static class Scenes
         var entry = Off(Img("Entry", c, 0, 270, 380, 60, Dark, true));   // its position is the first entry's, in the panel
         entry.AddComponent<Button>();
         Txt("Text", entry.transform, 0, 0, 360, 60, "");
+        Img("Slider", entry.transform, 100, 0, 160, 30, Cyan, true).AddComponent<Slider>();   // shown on a Slider variable's entry
         var scale = Img("Scale", c, 760, -500, 200, 6);
         var scaleText = Txt("ScaleText", c, 760, -460, 300, 60, "");
         var issue = Off(Img("Issue", c, 0, 380, 1400, 100, Dark));

@@ -141,6 +141,7 @@ public class FormulaTests
     }
 
     // A slider: Max below Min pulls Min down; accepting adds k from 1 to 3 at 2 without the editor.
+    // Its panel entry alone shows a slider; sliding sets k within its bounds and q = k + m follows.
     [Fact]
     public void SliderVariable()
     {
@@ -159,6 +160,16 @@ public class FormulaTests
         Variable k = Vars.Last();
         Assert.Equal(("k", true, 1f, 3f, 2f), (k.Symbol, k.Slider, k.MinimumValue, k.MaximumValue, k.Value));
         Assert.False(Dialog.activeSelf || Editor.activeSelf);
+        NewVar(p, "q");
+        Keys(p, "10 Ops/Plus 4");
+        p.Do("click Editor/Accept");
+        p.Frames(40);
+        string Entry(int i) => p.Find("Canvas/Panel/Entry[" + i + "]/Text").GetComponent<Text>().text;
+        Assert.Equal(new[] { false, false, true, false }, new[] { 0, 3, 8, 9 }.Select(i => p.Find("Canvas/Panel/Entry[" + i + "]/Slider").activeSelf));
+        p.Do("slide Entry[8]/Slider 2.5");
+        Assert.Equal(("k = 2.5", "q = 4.5"), (Entry(8), Entry(9)));
+        p.Do("slide Entry[8]/Slider 9");
+        Assert.Equal(("k = 3", "q = 5", 3f), (Entry(8), Entry(9), k.Value));
         NoErrors();
     }
 

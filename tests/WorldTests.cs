@@ -76,6 +76,25 @@ public class WorldTests
         Assert.Empty(Host.Errors);
     }
 
+    // One finger pans as the finger moves, two fingers spreading zoom in and the scale text follows, the size stays
+    // within the level's bounds; a finger over the panel leaves the camera.
+    [Fact]
+    public void TouchPanAndPinch()
+    {
+        Player p = Game.Level(2);
+        Transform cam = Camera.main.transform;
+        foreach (string t in new[] { "960 540", "760 640", "", "900 540 1020 540", "800 540 1120 540" }) { p.Do("touch " + t); p.Frames(1); }
+        Assert.Equal(new Vector2(3.7f, -1.85f), (Vector2)cam.position, (a, b) => (a - b).magnitude < 1e-2f);
+        Assert.Equal(8, Camera.main.orthographicSize, 3);
+        Assert.Equal("2.96 m", p.Find("Canvas/ScaleText").GetComponent<Text>().text);
+        foreach (string t in new[] { "0 540 1920 540", "", "0 540 1920 540", "960 540 961 540", "" }) { p.Do("touch " + t); p.Frames(1); }
+        Assert.Equal(20, Camera.main.orthographicSize, 3);
+        Vector3 zoomed = cam.position;
+        foreach (string t in new[] { "200 780", "300 700" }) { p.Do("touch " + t); p.Frames(1); }
+        Assert.Equal(zoomed, cam.position);
+        Assert.Empty(Host.Errors);
+    }
+
     // The force arrow and the length bar sit on the box, scale with the zoom, take their colours and hide.
     [Fact]
     public void Job16_Overlays()

@@ -7,6 +7,7 @@ namespace UnityEngine
 {
     public enum KeyCode { Space }
 
+    // A finger: where it is and its move since the last frame (zero for a new finger).
     public struct Touch
     {
         public Vector2 position;
@@ -20,6 +21,9 @@ namespace UnityEngine
         static float PendingScroll, Scroll;
         static HashSet<KeyCode> PendingKeys = new HashSet<KeyCode>(), KeysDown = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+        static Vector2[] Fingers = new Vector2[0];
+        static Touch[] Touches = new Touch[0];
+        static bool TouchUsed;
 
         // Host side: what the player does before the next frame.
         public static void SetMousePosition(Vector3 screenPosition) => Mouse = screenPosition;
@@ -32,12 +36,20 @@ namespace UnityEngine
         public static void SetScroll(float value) => PendingScroll = value;
         public static void PressKey(KeyCode key) => PendingKeys.Add(key);
         public static void SetAxis(string name, float value) => Axes[name] = value;
+        // The fingers down from the next frame on (none lifts them); the first also stands as the mouse, as on a phone.
+        public static void SetTouches(params Vector2[] positions)
+        {
+            Fingers = positions;
+            TouchUsed = true;
+            if (positions.Length > 0) Mouse = positions[0];
+        }
 
         internal static void BeginFrame()
         {
             Down = PendingDown; Up = PendingUp; PendingDown = PendingUp = false;
             Scroll = PendingScroll; PendingScroll = 0;
             KeysDown = PendingKeys; PendingKeys = new HashSet<KeyCode>();
+            Touches = Fingers.Select((p, i) => new Touch { position = p, deltaPosition = i < Touches.Length ? p - Touches[i].position : Vector2.zero }).ToArray();
         }
         internal static void Clear()
         {
@@ -45,6 +57,7 @@ namespace UnityEngine
             Held = PendingDown = PendingUp = Down = Up = false;
             PendingScroll = Scroll = 0;
             PendingKeys.Clear(); KeysDown.Clear(); Axes.Clear();
+            Fingers = new Vector2[0]; Touches = new Touch[0]; TouchUsed = false;
         }
 
         public static Vector3 mousePosition => Mouse;
@@ -53,9 +66,9 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && Up;
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
         public static float GetAxis(string name) => name == "Mouse ScrollWheel" ? Scroll : Axes.TryGetValue(name, out float v) ? v : 0;
-        public static bool touchSupported => false;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => default;
+        public static bool touchSupported => TouchUsed;
+        public static int touchCount => Touches.Length;
+        public static Touch GetTouch(int index) => Touches[index];
     }
 
     // Orthographic only, no rotation; the screen is 1920x1080 pixels.

@@ -75,6 +75,21 @@ namespace UnityEngine.UI
         }
     }
 
+    // value stays between minValue and maxValue; a copied Slider gets its own, empty onValueChanged.
+    public class Slider : Selectable
+    {
+        float Value;
+        public float minValue, maxValue = 1;
+        public float value { get => Value; set => Value = Mathf.Clamp(value, minValue, maxValue); }
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+        internal override Component Copy()
+        {
+            var s = (Slider)base.Copy();
+            s.onValueChanged = new UnityEvent<float>();
+            return s;
+        }
+    }
+
     // Preferred sizes from a Text's characters and font size; never zero.
     public static class LayoutUtility
     {

@@ -7,7 +7,7 @@ public class ObjectManager : MonoBehaviour
 {
     public static ObjectManager Main;
     public List<Variable> Variables = new List<Variable>();
-    // [0] variable panel, [1] entry template (inactive, Button, GetChild(0) has a Text), [2] scale bar, [3] scale Text.
+    // [0] variable panel, [1] entry template (inactive, Button, GetChild(0) has a Text, GetChild(1) a Slider), [2] scale bar, [3] scale Text.
     public List<GameObject> UIObjects = new List<GameObject>();
     public bool Simulating;
     public float TimeScale = 1;
@@ -124,10 +124,27 @@ public class ObjectManager : MonoBehaviour
             {
                 entry.GetComponent<Button>().onClick.AddListener(() => EditVariable(variable));
             }
+            Slider slider = entry.transform.GetChild(1).GetComponent<Slider>();
+            slider.gameObject.SetActive(variable.Slider);
+            if (variable.Slider)
+            {
+                slider.minValue = variable.MinimumValue;
+                slider.maxValue = variable.MaximumValue;
+                slider.value = variable.Value;
+                slider.onValueChanged.AddListener(value => SetSliderValue(variable, value));
+            }
             variable.Realtime = entry;
             Entries.Add(entry);
         }
 
+        HandOnValues();
+    }
+
+    // A slider moved: its variable takes the value, and the values computed from it follow.
+    void SetSliderValue(Variable variable, float value)
+    {
+        variable.Value = value;
+        ComputeValues(false);
         HandOnValues();
     }
 
