@@ -169,11 +169,8 @@ public class Player
 
     void Click(string path)
     {
-        GameObject g = Find(path);
-        if (g == null) return;
-        Button b = g.GetComponent<Button>();
-        if (b == null) { Out.WriteLine("cannot click " + path + ": it has no Button"); return; }
-        if (!Usable(path, g, b)) return;
+        Button b = Control<Button>(path, "click");
+        if (b == null) return;
         Out.WriteLine("clicked " + path);
         b.onClick.Invoke();
         Frames(1);
@@ -181,11 +178,8 @@ public class Player
 
     void Type(string path, string text)
     {
-        GameObject g = Find(path);
-        if (g == null) return;
-        InputField f = g.GetComponent<InputField>();
-        if (f == null) { Out.WriteLine("cannot type into " + path + ": it has no InputField"); return; }
-        if (!Usable(path, g, f)) return;
+        InputField f = Control<InputField>(path, "type into");
+        if (f == null) return;
         f.text = text;
         Out.WriteLine("typed \"" + text + "\" into " + path);
         f.onValueChanged.Invoke(text);
@@ -195,15 +189,22 @@ public class Player
 
     void Slide(string path, float value)
     {
-        GameObject g = Find(path);
-        if (g == null) return;
-        Slider s = g.GetComponent<Slider>();
-        if (s == null) { Out.WriteLine("cannot slide " + path + ": it has no Slider"); return; }
-        if (!Usable(path, g, s)) return;
+        Slider s = Control<Slider>(path, "slide");
+        if (s == null) return;
         s.value = value;
         Out.WriteLine("slid " + path + " to " + F(s.value));
         s.onValueChanged.Invoke(s.value);
         Frames(1);
+    }
+
+    // The control at path, if it is there, shown and interactable; else null, and why is printed.
+    T Control<T>(string path, string verb) where T : Selectable
+    {
+        GameObject g = Find(path);
+        if (g == null) return null;
+        T s = g.GetComponent<T>();
+        if (s == null) { Out.WriteLine("cannot " + verb + " " + path + ": it has no " + typeof(T).Name); return null; }
+        return Usable(path, g, s) ? s : null;
     }
 
     bool Usable(string path, GameObject g, Selectable s)
