@@ -94,7 +94,8 @@ public class FormulaTests
         NoErrors();
     }
 
-    // Job 11: Cancel adds nothing; Accept stores a vector G = F + (m, 2) with its parts, sources and postfix queue.
+    // Job 11: Cancel adds nothing; Accept stores a vector G = F + (m, 2) with its parts, sources and postfix queue;
+    // Y = a comes directly from a alone, and through a from F and m.
     [Fact]
     public void Job11_AcceptOrCancelFormula()
     {
@@ -116,6 +117,11 @@ public class FormulaTests
         Assert.Equal("@F m", J(g.DirectlyFrom));
         Assert.Equal("@F @100 +", J(g.FormulaQueue));
         Assert.Equal(new Vector2(22, 2), g.VectorValue);
+        p.Frames(30);
+        Keys(NewVar(p, "Y"), "6 Editor/Accept");
+        p.Frames(40);
+        Assert.Equal("a", J(Vars.Last().DirectlyFrom));
+        Assert.Equal("a F m", J(Vars.Last().DerivedFrom));
         NoErrors();
     }
 

@@ -21,7 +21,7 @@ public class WorldTests
         p.Frames(1);
     }
 
-    // The planet pulls the player; Horizontal walks round it, Space jumps (pressed twice: FixedUpdate reads it), touching lands.
+    // The planet pulls the player; Horizontal walks round it, Space jumps, pressed once on a frame without a physics step too; touching lands.
     [Fact]
     public void Job14_GravityAndWalking()
     {
@@ -37,10 +37,11 @@ public class WorldTests
         Assert.Equal(10, body.velocity.magnitude, 0);
         p.Do("axis Horizontal 0");
         float r0 = R();
+        Time.fixedDeltaTime = 0.05f;   // a physics step every third frame: none in the frame of the press
         p.Do("key Space");
-        p.Frames(1);
-        p.Do("key Space");
-        p.Frames(29);
+        p.Frames(3);
+        Time.fixedDeltaTime = 0.02f;
+        p.Frames(27);
         Assert.True(R() > r0 + 1, R().ToString());
         p.Frames(120);
         Assert.True(R() < 3.5f && body.velocity.magnitude < 0.1f, R() + " " + body.velocity);
@@ -95,7 +96,8 @@ public class WorldTests
         Assert.Empty(Host.Errors);
     }
 
-    // The force arrow and the length bar sit on the box, scale with the zoom, take their colours and hide.
+    // The force arrow and the length bar sit on the box, scale with the zoom, take their colours and hide;
+    // the arrow also hides while F is switched off (zero) in the Finish zone, and is back after stop.
     [Fact]
     public void Job16_Overlays()
     {
@@ -127,6 +129,11 @@ public class WorldTests
         Assert.Equal(at, Pos(bar));
         float canvasLength = Vector2.Distance(at, Database.WorldSpaceToCanvasSpace(wall.position));
         Assert.Equal(canvasLength * 0.6f - 15, li.GetComponent<RectTransform>().sizeDelta.x, 1);
+        p.Frames(100);
+        Assert.False(fi.enabled);
+        p.Do("click Canvas/Stop");
+        p.Frames(30);
+        Assert.True(fi.enabled);
         Assert.Empty(Host.Errors);
     }
 

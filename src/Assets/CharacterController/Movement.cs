@@ -7,6 +7,7 @@ public class Movement : MonoBehaviour
     float TangentialSpeed;
     float NormalSpeed;
     bool Jump;
+    bool JumpPressed;
     private void Start()
     {
         rig = GetComponent<Rigidbody2D>();
@@ -16,6 +17,10 @@ public class Movement : MonoBehaviour
     void Update()
     {
         transform.up = Vector3.Slerp(transform.up, (Planet.transform.position - transform.position).normalized, Time.deltaTime * 100);
+        if (Input.GetKeyDown(KeyCode.Space))
+        {
+            JumpPressed = true;
+        }
     }
     Vector2 Lastdetla;
     void FixedUpdate()
@@ -23,11 +28,12 @@ public class Movement : MonoBehaviour
         
         TangentialSpeed = Input.GetAxis("Horizontal")*10;
         
-        if (Input.GetKeyDown(KeyCode.Space) && !Jump)
+        if (JumpPressed && !Jump)
         {
             Jump = true;
             NormalSpeed = 5;
         }
+        JumpPressed = false;
         if (Jump)
         {
             NormalSpeed -= Time.deltaTime * 5;

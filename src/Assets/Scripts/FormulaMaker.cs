@@ -309,11 +309,11 @@ public class FormulaMaker : MonoBehaviour
 		}
 		if (FM)
 		{
-			if (GGSize.y > Database.CanvasSize.y - 480)
+			if (GGSize.y > Database.CanvasSize.y - 480 && (Database.CanvasSize.y - 480) / GGSize.y < Database.CanvasSize.x / GGSize.x)
 			{
 				GG.transform.localScale *= (Database.CanvasSize.y - 480) / GGSize.y;
 			}
-			if (GGSize.x > Database.CanvasSize.x)
+			else if (GGSize.x > Database.CanvasSize.x)
 			{
 				GG.transform.localScale *= Database.CanvasSize.x / GGSize.x;
 			}
@@ -2164,7 +2164,6 @@ public class FormulaMaker : MonoBehaviour
 		int BreakPop = Check.Count;
 		for (int i = 0; i < Check.Count; i++)
 		{
-			BreakPop++;
 			if (Check[i] == "?")
 			{
 				IssueManager.Main.CreateIssue("All blanks must be filled.", 2);
@@ -2175,7 +2174,7 @@ public class FormulaMaker : MonoBehaviour
 				float shouldntThisBeATry = 0.0f;
 				if (! float.TryParse(Check[i].Replace("@", string.Empty), out shouldntThisBeATry))
 				{
-					if (i < BreakPop + 1)
+					if (i < BreakPop)
 					{
 						if (!DirectlyFrom.Contains(Check[i]))
 						{
@@ -2267,7 +2266,7 @@ public class FormulaMaker : MonoBehaviour
 	{
 		if (EditingVar.Slider)
 		{
-			if (Max && UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text != string.Empty)
+			if (Max && UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text != string.Empty && UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text != string.Empty)
 			{
 				float Lower = float.Parse(UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text);
 				float Higher = float.Parse(UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text);
@@ -2276,7 +2275,7 @@ public class FormulaMaker : MonoBehaviour
 					UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text = Higher.ToString();
 				}
 			}
-			else if (!Max && UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text != string.Empty)
+			else if (!Max && UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text != string.Empty && UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text != string.Empty)
 			{
 				float Lower = float.Parse(UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text);
 				float Higher = float.Parse(UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text);

@@ -34,7 +34,7 @@ public class TutorialOne : MonoBehaviour
                 Tutorial.Main.ProgressTutorial();
             }
         }
-        else if (Tutorial.Main.TutorialIndex == 8 && Important[5].GetComponent<InputField>().text != string.Empty && Important[5].GetComponent<InputField>().text != "-" && Important[5].GetComponent<InputField>().text != "." && float.Parse(Important[5].GetComponent<InputField>().text) == 0)
+        else if (Tutorial.Main.TutorialIndex == 8 && Important[5].GetComponent<InputField>().text != string.Empty && Important[5].GetComponent<InputField>().text != "-" && Important[5].GetComponent<InputField>().text != "." && float.TryParse(Important[5].GetComponent<InputField>().text, out float Typed) && Typed == 0)
         {
             Tutorial.Main.ProgressTutorial();
             Important[5].GetComponent<InputField>().interactable = false;

@@ -75,7 +75,7 @@ public class Tutorial : MonoBehaviour {
             {
                 CurrentCatcher.SetActive(false);
             }
-            CurrentCatcher = tutorialParts[TutorialIndex].Catcher;
+            CurrentCatcher = tutorialParts[ID].Catcher;
             CurrentCatcher.SetActive(true);
         }
     }

@@ -99,7 +99,7 @@ public class CameraHandler : MonoBehaviour
             Touch main = Input.GetTouch(0);
 
 
-            transform.Translate(new Vector3(main.deltaPosition.x / (cam.pixelWidth / 2)*(cam.orthographicSize * (Database.CanvasSize.x / cam.pixelHeight)), main.deltaPosition.y / (cam.pixelHeight / 2)* cam.orthographicSize, 0) * -1, Space.World);
+            transform.Translate(new Vector3(main.deltaPosition.x / (cam.pixelWidth / 2)*(cam.orthographicSize * ((float)cam.pixelWidth / cam.pixelHeight)), main.deltaPosition.y / (cam.pixelHeight / 2)* cam.orthographicSize, 0) * -1, Space.World);
         }
         else if (Input.touchCount == 2)
         {

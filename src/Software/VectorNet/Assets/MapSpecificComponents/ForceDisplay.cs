@@ -55,7 +55,7 @@ public class ForceDisplay : MonoBehaviour
         {
             ZeroVector = val.magnitude == 0;
         }
-        if (Visiable && SceneEnabled && !ZeroVector)
+        if (Visiable && SceneEnabled && (!ZeroVector || Scene))
         {
             if (transform.GetChild(0).gameObject.activeSelf == true)
             {
