@@ -198,8 +198,8 @@ public class CameraHandler : MonoBehaviour
 
     void ZoomOrthoCamera(Vector3 zoomTowards, float amount)
     {
-        float InitialOrthoSize = 1.0f / cam.orthographicSize * amount;
-        float Multiplier = cam.orthographicSize;
+        float ZoomFraction = 1.0f / cam.orthographicSize * amount;
+        float PreviousOrthoSize = cam.orthographicSize;
         float orthoSize = cam.orthographicSize - amount;
         if (MaximumX != 0 && MinimumX != 0)
         {
@@ -211,9 +211,9 @@ public class CameraHandler : MonoBehaviour
         }
         orthoSize = Mathf.Clamp(orthoSize, ZoomBounds[0], ZoomBounds[1]);
 
-        if (Multiplier != orthoSize)
+        if (PreviousOrthoSize != orthoSize)
         {
-            transform.position += (zoomTowards - transform.position) * InitialOrthoSize;
+            transform.position += (zoomTowards - transform.position) * ZoomFraction;
 
 
             cam.orthographicSize = orthoSize;

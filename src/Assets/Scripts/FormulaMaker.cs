@@ -86,9 +86,9 @@ public class FormulaMaker : MonoBehaviour
 		}
 		VariableButtons.Clear();
 
-		float Meanwhile = UIObjects[34].GetComponent<RectTransform>().rect.height;
+		float ButtonSize = UIObjects[34].GetComponent<RectTransform>().rect.height;
 
-		UIObjects[35].GetComponent<RectTransform>().sizeDelta = new Vector2(Meanwhile, Meanwhile);
+		UIObjects[35].GetComponent<RectTransform>().sizeDelta = new Vector2(ButtonSize, ButtonSize);
 		List<string> BeginDisp = new List<string>();
 		List<string> EndDisp = new List<string>();
 
@@ -126,27 +126,27 @@ public class FormulaMaker : MonoBehaviour
 		for (int i = 0; i < BeginDisp.Count; i++)
 		{
 			GameObject VariableButton = Instantiate(UIObjects[35], UIObjects[34].transform);
-			VariableButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * Meanwhile, 0);
+			VariableButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * ButtonSize, 0);
 
-			CreateVariableDisplay(Color.white, true, UIObjects[9].transform, BeginDisp[i], out ElementF effong);
-			effong.Realtime.transform.SetParent(VariableButton.transform.GetChild(0));
+			CreateVariableDisplay(Color.white, true, UIObjects[9].transform, BeginDisp[i], out ElementF VariableDisplay);
+			VariableDisplay.Realtime.transform.SetParent(VariableButton.transform.GetChild(0));
 			if (BeginDisp[i].Contains("[N]") || BeginDisp[i].Contains("[P]"))
 			{
-				effong.Realtime.transform.localScale *= 0.85f;
-				effong.SizeDelta *= 0.85f;
+				VariableDisplay.Realtime.transform.localScale *= 0.85f;
+				VariableDisplay.SizeDelta *= 0.85f;
 			}
 			VariableButton.transform.GetChild(0).GetChild(0).localScale *= 0.8f;
-			effong.SizeDelta *= 0.8f;
+			VariableDisplay.SizeDelta *= 0.8f;
 
 			VariableButton.SetActive(true);
 
-			if (Meanwhile - 40 < effong.SizeDelta.x)
+			if (ButtonSize - 40 < VariableDisplay.SizeDelta.x)
 			{
-				Transform fff = VariableButton.transform.GetChild(0).GetChild(0);
-				fff.localScale = (Vector2)fff.localScale * (Vector2.one * (Meanwhile - 40) / effong.SizeDelta.x);
-				effong.SizeDelta = Vector2.one * (Meanwhile - 40);
+				Transform DisplayTransform = VariableButton.transform.GetChild(0).GetChild(0);
+				DisplayTransform.localScale = (Vector2)DisplayTransform.localScale * (Vector2.one * (ButtonSize - 40) / VariableDisplay.SizeDelta.x);
+				VariableDisplay.SizeDelta = Vector2.one * (ButtonSize - 40);
 			}
-			effong.Realtime.GetComponent<RectTransform>().anchoredPosition = new Vector2(-Meanwhile / 2 + 20 + ((Meanwhile - 40) - effong.SizeDelta.x) / 2, 0);
+			VariableDisplay.Realtime.GetComponent<RectTransform>().anchoredPosition = new Vector2(-ButtonSize / 2 + 20 + ((ButtonSize - 40) - VariableDisplay.SizeDelta.x) / 2, 0);
 			VariableButtons.Add(VariableButton);
 			string Varr = BeginDisp[i];
 			VariableButton.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() =>
@@ -155,7 +155,7 @@ public class FormulaMaker : MonoBehaviour
 				InsertStuff(Varr);
 			});
 		}
-		UIObjects[34].GetComponent<RectTransform>().sizeDelta = new Vector2(Meanwhile * BeginDisp.Count, UIObjects[34].GetComponent<RectTransform>().sizeDelta.y);
+		UIObjects[34].GetComponent<RectTransform>().sizeDelta = new Vector2(ButtonSize * BeginDisp.Count, UIObjects[34].GetComponent<RectTransform>().sizeDelta.y);
 	}
 
 	void SaveExpression()
@@ -172,7 +172,7 @@ public class FormulaMaker : MonoBehaviour
 		Redos.Push(new FormulaSave(EditingVar.Formula.DeepClone(), VectorVarToSerial(EditingVar.VectorComponents).DeepClone(), CursorIndex, CursorPlace));
 		FormulaSave VarRevert = Undos.Pop();
 
-		EditingVar.Formula = VarRevert.Forumlua;
+		EditingVar.Formula = VarRevert.Formula;
 		EditingVar.VectorComponents = SerialToVectorVar(VarRevert.VectorComponents);
 		CursorPlace = VarRevert.CursorPlace;
 		CursorIndex = VarRevert.CursorIndex;
@@ -187,7 +187,7 @@ public class FormulaMaker : MonoBehaviour
 		Undos.Push(new FormulaSave(EditingVar.Formula.DeepClone(), VectorVarToSerial(EditingVar.VectorComponents).DeepClone(), CursorIndex, CursorPlace));
 		FormulaSave VarRevert = Redos.Pop();
 
-		EditingVar.Formula = VarRevert.Forumlua;
+		EditingVar.Formula = VarRevert.Formula;
 		EditingVar.VectorComponents = SerialToVectorVar(VarRevert.VectorComponents);
 		CursorPlace = VarRevert.CursorPlace;
 		CursorIndex = VarRevert.CursorIndex;
@@ -202,7 +202,7 @@ public class FormulaMaker : MonoBehaviour
 		}
 		GameObject DispPar = null;
 
-		Queue<TID> Galaxy = ShuntingYardCalculator.GetRPN(Expression.ToArray());
+		Queue<TID> ExpressionRPN = ShuntingYardCalculator.GetRPN(Expression.ToArray());
 
 		float Start = 0f;
 		float SetY = 150f;
@@ -211,10 +211,10 @@ public class FormulaMaker : MonoBehaviour
 		if (SetAssigner == null && FM)
 		{
 			UIObjects[41].GetComponent<RectTransform>().anchoredPosition = new Vector2(-CanvasSize.x / 2 + CanvasSize.x / 10f, 0f);
-			CreateVariableDisplay(col, true, UIObjects[41].transform, Symbol, out ElementF jj);
-			jj.Realtime.GetComponent<RectTransform>().anchoredPosition = new Vector2(Start, 0);
-			Start = jj.SizeDelta.x;
-			SetY = jj.SizeDelta.y;
+			CreateVariableDisplay(col, true, UIObjects[41].transform, Symbol, out ElementF SymbolDisplay);
+			SymbolDisplay.Realtime.GetComponent<RectTransform>().anchoredPosition = new Vector2(Start, 0);
+			Start = SymbolDisplay.SizeDelta.x;
+			SetY = SymbolDisplay.SizeDelta.y;
 
 			UIObjects[29].transform.SetParent(UIObjects[41].transform);
 
@@ -222,7 +222,7 @@ public class FormulaMaker : MonoBehaviour
 
 			Start += UIObjects[29].GetComponent<RectTransform>().sizeDelta.x;
 
-			SetAssigner = jj;
+			SetAssigner = SymbolDisplay;
 		}
 		else if (!FM)
 		{
@@ -230,10 +230,10 @@ public class FormulaMaker : MonoBehaviour
 			DispPar.GetComponent<RectTransform>().anchoredPosition = new Vector2(-CanvasSize.x / 2 + CanvasSize.x / 10f, 0f);
 			if (Symbol != string.Empty)
 			{
-				CreateVariableDisplay(col, false, DispPar.transform, Symbol, out ElementF jj);
-				jj.Realtime.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-				Start = jj.SizeDelta.x;
-				SetY = jj.SizeDelta.y;
+				CreateVariableDisplay(col, false, DispPar.transform, Symbol, out ElementF SymbolDisplay);
+				SymbolDisplay.Realtime.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+				Start = SymbolDisplay.SizeDelta.x;
+				SetY = SymbolDisplay.SizeDelta.y;
 
 				GameObject Equal = Instantiate(UIObjects[29], DispPar.transform);
 				Equal.transform.GetChild(0).GetComponent<Image>().color = col;
@@ -262,23 +262,23 @@ public class FormulaMaker : MonoBehaviour
 
 		for (int k = 0; k < VectorVars.Count; k++)
 		{
-			Queue<TID> Lulz = ShuntingYardCalculator.GetRPN(VectorVars[k].Formula.ToArray());
+			Queue<TID> ComponentRPN = ShuntingYardCalculator.GetRPN(VectorVars[k].Formula.ToArray());
 			Vector2 SizeDelta = Vector2.zero;
 
 			if (FM)
 			{
 				if (VectorVars[k].Y)
 				{
-					CreateLinearVariableDisplay(col, UIObjects[41].transform, Lulz, null, out VectorVars[k].Realtime, out SizeDelta, "YV" + VectorVars[k].VectorIdentity);
+					CreateLinearVariableDisplay(col, UIObjects[41].transform, ComponentRPN, null, out VectorVars[k].Realtime, out SizeDelta, "YV" + VectorVars[k].VectorIdentity);
 				}
 				else
 				{
-					CreateLinearVariableDisplay(col, UIObjects[41].transform, Lulz, null, out VectorVars[k].Realtime, out SizeDelta, "V" + VectorVars[k].VectorIdentity);
+					CreateLinearVariableDisplay(col, UIObjects[41].transform, ComponentRPN, null, out VectorVars[k].Realtime, out SizeDelta, "V" + VectorVars[k].VectorIdentity);
 				}
 			}
 			else
 			{
-				CreateLinearVariableDisplay(col, DispPar.transform, Lulz, null, out VectorVars[k].Realtime, out SizeDelta, string.Empty);
+				CreateLinearVariableDisplay(col, DispPar.transform, ComponentRPN, null, out VectorVars[k].Realtime, out SizeDelta, string.Empty);
 			}
 			VectorVars[k].SizeDeltaX = SizeDelta.x;
 			VectorVars[k].SizeDeltaY = SizeDelta.y;
@@ -287,11 +287,11 @@ public class FormulaMaker : MonoBehaviour
 		AcceptableFormula = 0;
 		if (FM)
 		{
-			CreateLinearVariableDisplay(col, UIObjects[41].transform, Galaxy, VectorVars, out GG, out Creation, "Main");
+			CreateLinearVariableDisplay(col, UIObjects[41].transform, ExpressionRPN, VectorVars, out GG, out Creation, "Main");
 		}
 		else
 		{
-			CreateLinearVariableDisplay(col, DispPar.transform, Galaxy, VectorVars, out GG, out Creation, string.Empty);
+			CreateLinearVariableDisplay(col, DispPar.transform, ExpressionRPN, VectorVars, out GG, out Creation, string.Empty);
 		}
 		GGSize.x = Start + Creation.x;
 		GGSize.y = Creation.y;
@@ -536,9 +536,9 @@ public class FormulaMaker : MonoBehaviour
 
 		while (inputQueue.Count != 0)
 		{
-			TID test = inputQueue.Dequeue();
-			string ExpressionSymbol = test.Content;
-			int IDofS = test.ID;
+			TID Token = inputQueue.Dequeue();
+			string ExpressionSymbol = Token.Content;
+			int IDofS = Token.ID;
 
 			if (Array.IndexOf(ShuntingYardCalculator.Functions, ExpressionSymbol) < 0 && Array.IndexOf(ShuntingYardCalculator.Operators, ExpressionSymbol) < 0)
 			{
@@ -602,10 +602,10 @@ public class FormulaMaker : MonoBehaviour
 						{
 							if (vectorVars[i].SizeDeltaY > 200)
 							{
-								float chaos = 200 / vectorVars[i].SizeDeltaY;
-								vectorVars[i].SizeDeltaX *= chaos;
-								vectorVars[i].SizeDeltaY *= chaos;
-								vectorVars[i].Realtime.transform.localScale *= chaos;
+								float Shrink = 200 / vectorVars[i].SizeDeltaY;
+								vectorVars[i].SizeDeltaX *= Shrink;
+								vectorVars[i].SizeDeltaY *= Shrink;
+								vectorVars[i].Realtime.transform.localScale *= Shrink;
 							}
 
 							if (LongestVariable < vectorVars[i].SizeDeltaX)
@@ -1001,11 +1001,11 @@ public class FormulaMaker : MonoBehaviour
 
 		if (s.Contains("?"))
 		{
-			GameObject HH = Instantiate(UIObjects[17], DispPar.transform);
-			HH.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-			x = HH.GetComponent<RectTransform>().sizeDelta.x;
-			y = HH.GetComponent<RectTransform>().sizeDelta.y;
-			HH.SetActive(true);
+			GameObject Blank = Instantiate(UIObjects[17], DispPar.transform);
+			Blank.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+			x = Blank.GetComponent<RectTransform>().sizeDelta.x;
+			y = Blank.GetComponent<RectTransform>().sizeDelta.y;
+			Blank.SetActive(true);
 			props = "?";
 		}
 		else
@@ -1122,10 +1122,10 @@ public class FormulaMaker : MonoBehaviour
 		WrittenExpression.AddRange(SelectExpression(CursorPlace));
 		if (WrittenExpression.Count > 0)
 		{
-			bool Swag = false;
-			int BLANK = 0;
+			bool Finished = false;
+			int Pass = 0;
 			bool Deleted = false;
-			while (!Swag)
+			while (!Finished)
 			{
 				for (int i = 0; i < 2; i++)
 				{
@@ -1136,7 +1136,7 @@ public class FormulaMaker : MonoBehaviour
 						int ProspectIndex = CursorIndex;
 						if (Array.IndexOf(ShuntingYardCalculator.Functions, WrittenExpression[CursorIndex - 1 + i]) < 0 && Array.IndexOf(ShuntingYardCalculator.Operators, WrittenExpression[CursorIndex - 1 + i]) < 0)
 						{
-							if (BLANK == 0 && WrittenExpression[CursorIndex - 1 + i] == "?")
+							if (Pass == 0 && WrittenExpression[CursorIndex - 1 + i] == "?")
 							{
 								WrittenExpression.RemoveAt(CursorIndex - 1 + i);
 								Deleted = true;
@@ -1187,18 +1187,18 @@ public class FormulaMaker : MonoBehaviour
 						RightBy = Done;
 					}
 				}
-				if (!Deleted || (Deleted && BLANK == 1))
+				if (!Deleted || (Deleted && Pass == 1))
 				{
-					Swag = true;
+					Finished = true;
 				}
-				BLANK++;
+				Pass++;
 			}
 		}
 	}
 
 	public void InsertStuff(string Operation)
 	{
-		List<string> SoWhat = new List<string>();
+		List<string> SelectedExpression = new List<string>();
 		List<string> WrittenExpression = new List<string>();
 		int ProspectIndex = CursorIndex;
 		string prospectPlace = CursorPlace;
@@ -1206,13 +1206,13 @@ public class FormulaMaker : MonoBehaviour
 		bool changedSpecial = false;
 
 
-		SoWhat = SelectExpression(CursorPlace);
+		SelectedExpression = SelectExpression(CursorPlace);
 
-		for (int i = 0; i < SoWhat.Count; i++)
+		for (int i = 0; i < SelectedExpression.Count; i++)
 		{
-			if (SoWhat[i] != "?" && SoWhat[i] != "*")
+			if (SelectedExpression[i] != "?" && SelectedExpression[i] != "*")
 			{
-				WrittenExpression.Add(SoWhat[i]);
+				WrittenExpression.Add(SelectedExpression[i]);
 			}
 			else if (i < CursorIndex)
 			{
@@ -1267,19 +1267,19 @@ public class FormulaMaker : MonoBehaviour
 					return;
 				}
 
-				int LMFAO = 0;
+				int Depth = 0;
 				for (int i = ProspectIndex; i < WrittenExpression.Count; i++)
 				{
 					if (WrittenExpression[i] == "(")
 					{
-						LMFAO++;
+						Depth++;
 					}
 					else if (WrittenExpression[i] == ")")
 					{
-						LMFAO--;
+						Depth--;
 					}
 				}
-				if (LMFAO != 0)
+				if (Depth != 0)
 				{
 					IssueManager.Main.CreateIssue("Vector cannot be inside a fraction or function.", 3);
 					return;
@@ -1289,22 +1289,22 @@ public class FormulaMaker : MonoBehaviour
 
 				if (Operation == "@-1")
 				{
-					int Mainest = 99;
+					int HighestIdentity = 99;
 					for (int i = 0; i < EditingVar.VectorComponents.Count; i++)
 					{
-						if (int.TryParse(EditingVar.VectorComponents[i].VectorIdentity, out int GG))
+						if (int.TryParse(EditingVar.VectorComponents[i].VectorIdentity, out int Identity))
 						{
-							if (Mainest < GG)
+							if (HighestIdentity < Identity)
 							{
-								Mainest = GG;
+								HighestIdentity = Identity;
 							}
 						}
 					}
 					SaveExpression();
 					changedSpecial = true;
-					EditingVar.VectorComponents.Add(new VectorVar((Mainest + 1).ToString(), false, new List<string>() {"?"}, null, 0, 0, null));
-					EditingVar.VectorComponents.Add(new VectorVar((Mainest + 1).ToString(), true, new List<string>() { "?" }, null, 0, 0, null));
-					AdoptOperation = "@" + (Mainest + 1).ToString();
+					EditingVar.VectorComponents.Add(new VectorVar((HighestIdentity + 1).ToString(), false, new List<string>() {"?"}, null, 0, 0, null));
+					EditingVar.VectorComponents.Add(new VectorVar((HighestIdentity + 1).ToString(), true, new List<string>() { "?" }, null, 0, 0, null));
+					AdoptOperation = "@" + (HighestIdentity + 1).ToString();
 				}
 
 				WrittenExpression.Insert(ProspectIndex, AdoptOperation);
@@ -1508,18 +1508,18 @@ public class FormulaMaker : MonoBehaviour
 
 	public void Backspace(int InputSpecial)
 	{
-		List<string> SoWhat = new List<string>();
+		List<string> SelectedExpression = new List<string>();
 		List<string> WrittenExpression = new List<string>();
 		int ProspectIndex = CursorIndex;
 
-		SoWhat = SelectExpression(CursorPlace);
+		SelectedExpression = SelectExpression(CursorPlace);
 
 		bool changedSpecial = false;
-		for (int i = 0; i < SoWhat.Count; i++)
+		for (int i = 0; i < SelectedExpression.Count; i++)
 		{
-			if (SoWhat[i] != "?" && SoWhat[i] != "*")
+			if (SelectedExpression[i] != "?" && SelectedExpression[i] != "*")
 			{
-				WrittenExpression.Add(SoWhat[i]);
+				WrittenExpression.Add(SelectedExpression[i]);
 			}
 			else if (i < CursorIndex)
 			{
@@ -1567,9 +1567,9 @@ public class FormulaMaker : MonoBehaviour
 			}
 			else if (WrittenExpression[ProspectIndex - 1] == ")")
 			{
-				int cum = 0;
+				int GroupType = 0;
 				int PP = 0;
-				List<int> Pippi = new List<int>();
+				List<int> BracketIndices = new List<int>();
 
 				//Find the function
 				for (int i = ProspectIndex - 1; i > -1; i--)
@@ -1585,53 +1585,53 @@ public class FormulaMaker : MonoBehaviour
 
 					if (WrittenExpression[i] == "/" && PP == 1)
 					{
-						cum = 3;
-						Pippi.Add(i);
+						GroupType = 3;
+						BracketIndices.Add(i);
 					}
 					else if (Array.IndexOf(ShuntingYardCalculator.Functions, WrittenExpression[i]) >= 0 && PP == 1)
 					{
-						cum = 1;
+						GroupType = 1;
 					}
 
 					if (PP == 0)
 					{
-						Pippi.Add(i);
+						BracketIndices.Add(i);
 						if (i - 1 >= 0 && WrittenExpression[i - 1] == "^")
 						{
-							cum = 2;
+							GroupType = 2;
 						}
 						break;
 					}
 				}
-				if (cum == 1)
+				if (GroupType == 1)
 				{
 					WrittenExpression.RemoveAt(ProspectIndex - 2);
 					WrittenExpression.RemoveAt(ProspectIndex - 2);
-					WrittenExpression.RemoveAt(Pippi[0]);
-					WrittenExpression.RemoveAt(Pippi[0]);
-					WrittenExpression.RemoveAt(Pippi[0]);
+					WrittenExpression.RemoveAt(BracketIndices[0]);
+					WrittenExpression.RemoveAt(BracketIndices[0]);
+					WrittenExpression.RemoveAt(BracketIndices[0]);
 
 					ProspectIndex -= 5;
 				}
 				else
 				{
-					if (cum == 2)
+					if (GroupType == 2)
 					{
 						ProspectIndex--;
 						Backspace(ProspectIndex);
 						return;
 					}
-					else if (cum == 3)
+					else if (GroupType == 3)
 					{
-						if (WrittenExpression[Pippi[0] + 1] == "(" && WrittenExpression[Pippi[0] + 2] == ")")
+						if (WrittenExpression[BracketIndices[0] + 1] == "(" && WrittenExpression[BracketIndices[0] + 2] == ")")
 						{
 							WrittenExpression.RemoveAt(ProspectIndex - 2);
 							WrittenExpression.RemoveAt(ProspectIndex - 2);
-							WrittenExpression.RemoveAt(Pippi[0] - 1);
-							WrittenExpression.RemoveAt(Pippi[0] - 1);
-							WrittenExpression.RemoveAt(Pippi[0] - 1);
-							WrittenExpression.RemoveAt(Pippi[1]);
-							WrittenExpression.RemoveAt(Pippi[1]);
+							WrittenExpression.RemoveAt(BracketIndices[0] - 1);
+							WrittenExpression.RemoveAt(BracketIndices[0] - 1);
+							WrittenExpression.RemoveAt(BracketIndices[0] - 1);
+							WrittenExpression.RemoveAt(BracketIndices[1]);
+							WrittenExpression.RemoveAt(BracketIndices[1]);
 
 							ProspectIndex -= 7;
 						}
@@ -1647,7 +1647,7 @@ public class FormulaMaker : MonoBehaviour
 			else if (WrittenExpression[ProspectIndex - 1] == "(")
 			{
 				int PP = 0;
-				int Pippi = 0;
+				int ClosingIndex = 0;
 				for (int i = ProspectIndex; i < WrittenExpression.Count; i++)
 				{
 					if (WrittenExpression[i] == ")")
@@ -1660,7 +1660,7 @@ public class FormulaMaker : MonoBehaviour
 					}
 					if (PP == -1)
 					{
-						Pippi = i;
+						ClosingIndex = i;
 						break;
 					}
 				}
@@ -1668,8 +1668,8 @@ public class FormulaMaker : MonoBehaviour
 				if (Array.IndexOf(ShuntingYardCalculator.Functions, WrittenExpression[ProspectIndex - 2]) >= 0)
 				{
 					//Function
-					WrittenExpression.RemoveAt(Pippi);
-					WrittenExpression.RemoveAt(Pippi);
+					WrittenExpression.RemoveAt(ClosingIndex);
+					WrittenExpression.RemoveAt(ClosingIndex);
 					WrittenExpression.RemoveAt(ProspectIndex - 3);
 					WrittenExpression.RemoveAt(ProspectIndex - 3);
 					WrittenExpression.RemoveAt(ProspectIndex - 3);
@@ -1678,7 +1678,7 @@ public class FormulaMaker : MonoBehaviour
 				else if (WrittenExpression[ProspectIndex - 2] == "^")
 				{
 					//Power
-					WrittenExpression.RemoveAt(Pippi);
+					WrittenExpression.RemoveAt(ClosingIndex);
 					WrittenExpression.RemoveAt(ProspectIndex - 2);
 					WrittenExpression.RemoveAt(ProspectIndex - 2);
 					ProspectIndex -= 2;
@@ -1687,8 +1687,8 @@ public class FormulaMaker : MonoBehaviour
 				{
 					//Fraction
 					PP = 0;
-					WrittenExpression.RemoveAt(Pippi);
-					WrittenExpression.RemoveAt(Pippi);
+					WrittenExpression.RemoveAt(ClosingIndex);
+					WrittenExpression.RemoveAt(ClosingIndex);
 					for (int i = ProspectIndex - 3; i > -1; i--)
 					{
 						if (WrittenExpression[i] == ")")
@@ -1718,7 +1718,7 @@ public class FormulaMaker : MonoBehaviour
 					if (WrittenExpression[ProspectIndex] == ")")
 					{
 						PP = 0;
-						for (int i = Pippi + 3; i < WrittenExpression.Count; i++)
+						for (int i = ClosingIndex + 3; i < WrittenExpression.Count; i++)
 						{
 							if (WrittenExpression[i] == ")")
 							{
@@ -1777,7 +1777,7 @@ public class FormulaMaker : MonoBehaviour
 			}
 			else
 			{
-				List<int> CumList = new List<int>();
+				List<int> ClosingIndices = new List<int>();
 				int PP = 0;
 				for (int i = 0; i < WrittenExpression.Count; i++)
 				{
@@ -1791,21 +1791,21 @@ public class FormulaMaker : MonoBehaviour
 					}
 					if (PP == 0 && WrittenExpression[i] != "^")
 					{
-						CumList.Add(i);
+						ClosingIndices.Add(i);
 						break;
 					}
 				}
 
 				if (WrittenExpression[0] == "^")
 				{
-					WrittenExpression.RemoveAt(CumList[0]);
+					WrittenExpression.RemoveAt(ClosingIndices[0]);
 					WrittenExpression.RemoveAt(0);
 					WrittenExpression.RemoveAt(0);
 				}
 				else if (WrittenExpression[0] == "(" && Array.IndexOf(ShuntingYardCalculator.Functions, WrittenExpression[1]) >= 0)
 				{
-					WrittenExpression.RemoveAt(CumList[0] - 1);
-					WrittenExpression.RemoveAt(CumList[0] - 1);
+					WrittenExpression.RemoveAt(ClosingIndices[0] - 1);
+					WrittenExpression.RemoveAt(ClosingIndices[0] - 1);
 					WrittenExpression.RemoveAt(0);
 					WrittenExpression.RemoveAt(0);
 					WrittenExpression.RemoveAt(0);
@@ -1814,8 +1814,8 @@ public class FormulaMaker : MonoBehaviour
 				{
 					if (WrittenExpression[2] == ")")
 					{
-						WrittenExpression.RemoveAt(CumList[0] - 1);
-						WrittenExpression.RemoveAt(CumList[0] - 1);
+						WrittenExpression.RemoveAt(ClosingIndices[0] - 1);
+						WrittenExpression.RemoveAt(ClosingIndices[0] - 1);
 						for (int i = 0; i < 5; i++)
 						{
 							WrittenExpression.RemoveAt(0);
@@ -2393,18 +2393,18 @@ public class FormulaMaker : MonoBehaviour
 
 	public string CombineProperties(string P1, string P2)
 	{
-		string PPP = P1 + " " + P2;
-		string HHH = string.Empty;
+		string Both = P1 + " " + P2;
+		string Combined = string.Empty;
 
 		for (int i = 0; i < ElementProperties.Count; i++)
 		{
-			if (PPP.Contains(ElementProperties[i]))
+			if (Both.Contains(ElementProperties[i]))
 			{
-				HHH += ElementProperties[i];
+				Combined += ElementProperties[i];
 			}
 		}
 
-		return HHH;
+		return Combined;
 	}
 
 	public void CreateFunction(Color col, Transform par, string s, int IndexofS, string PartIdentifier, ElementF val, out ElementF Outp)

@@ -41,11 +41,11 @@ public class MainMenu : MonoBehaviour
         //resize space
         if (Database.Singleton.UIObjects[8].GetComponent<RectTransform>().rect.width < 1963)
         {
-            float Transform = Database.Singleton.UIObjects[8].GetComponent<RectTransform>().rect.width / 1963f;
+            float Scale = Database.Singleton.UIObjects[8].GetComponent<RectTransform>().rect.width / 1963f;
 
             for (int i = 0; i < 4; i++)
             {
-                Database.Singleton.UIObjects[8].transform.GetChild(i).localScale = new Vector3(Transform, 1, 1);
+                Database.Singleton.UIObjects[8].transform.GetChild(i).localScale = new Vector3(Scale, 1, 1);
             }
         }
 

@@ -49,14 +49,14 @@ public class VectorVarSerial
 [Serializable]
 public class FormulaSave
 {
-    public List<string> Forumlua;
+    public List<string> Formula;
     public List<VectorVarSerial> VectorComponents;
     public int CursorIndex;
     public string CursorPlace;
 
     public FormulaSave(List<string> formula, List<VectorVarSerial> vectorComponents, int cursorIndex, string cursorPlace)
     {
-        Forumlua = formula;
+        Formula = formula;
         VectorComponents = vectorComponents;
         CursorIndex = cursorIndex;
         CursorPlace = cursorPlace;
