@@ -366,10 +366,7 @@ public class FormulaMaker : MonoBehaviour
 		CursorOn = true;
 		CursorTimer = 0.5f;
 
-		List<string> Expr = new List<string>();
-		int ProspectIndex = CursorIndex;
-
-		CheckBothCursor(out IsLeftBy, out IsRightBy, out ProspectIndex, out Expr);
+		CheckBothCursor(out IsLeftBy, out IsRightBy, out _, out _);
 	}
 	public void SetCursorPlaceFraction(GameObject Pos, Vector2 Offset, int index, string cursorPlace, bool End)
 	{
@@ -428,10 +425,7 @@ public class FormulaMaker : MonoBehaviour
 		CursorOn = true;
 		CursorTimer = 0.5f;
 
-		List<string> Expr = new List<string>();
-		int ProspectIndex = CursorIndex;
-
-		CheckBothCursor(out IsLeftBy, out IsRightBy, out ProspectIndex, out Expr);
+		CheckBothCursor(out IsLeftBy, out IsRightBy, out _, out _);
 	}
 
 	public void SetNumberBlock()
@@ -542,8 +536,7 @@ public class FormulaMaker : MonoBehaviour
 
 			if (Array.IndexOf(ShuntingYardCalculator.Functions, ExpressionSymbol) < 0 && Array.IndexOf(ShuntingYardCalculator.Operators, ExpressionSymbol) < 0)
 			{
-				float shouldntThisBeATry = 0.0f;
-				if (!ExpressionSymbol.Contains("@") || !float.TryParse(ExpressionSymbol.Replace("@", string.Empty), out shouldntThisBeATry))
+				if (!ExpressionSymbol.Contains("@") || !float.TryParse(ExpressionSymbol.Replace("@", string.Empty), out _))
 				{
 					CreateVariableDisplay(col, PartIdentifier != string.Empty, par, ExpressionSymbol, out ElementF Creation);
 
@@ -676,8 +669,7 @@ public class FormulaMaker : MonoBehaviour
 			}
 			else if (Array.IndexOf(ShuntingYardCalculator.Functions, ExpressionSymbol) >= 0)
 			{
-				ElementF Creation = new ElementF(Vector2.zero, string.Empty, null);
-				CreateFunction(col, par, ExpressionSymbol, IDofS, PartIdentifier, elementStackCalculator.Pop(), out Creation);
+				CreateFunction(col, par, ExpressionSymbol, IDofS, PartIdentifier, elementStackCalculator.Pop(), out ElementF Creation);
 				elementStackCalculator.Push(Creation);
 			}
 			else
@@ -1154,7 +1146,6 @@ public class FormulaMaker : MonoBehaviour
 						{
 							Done = 4;
 						}
-						float LOL = 0.0f;
 						if (prospect)
 						{
 							if (WrittenExpression[ProspectIndex - 1 + i] == "(" && i == 1 || WrittenExpression[ProspectIndex - 1 + i] == ")" && i == 0)
@@ -1163,7 +1154,7 @@ public class FormulaMaker : MonoBehaviour
 							}
 							else if (!(WrittenExpression[ProspectIndex - 1 + i] == "(") && !(WrittenExpression[ProspectIndex - 1 + i] == ")"))
 							{
-								if (float.TryParse(WrittenExpression[ProspectIndex - 1 + i], out LOL))
+								if (float.TryParse(WrittenExpression[ProspectIndex - 1 + i], out _))
 								{
 									Done = 1;
 								}
@@ -1198,15 +1189,12 @@ public class FormulaMaker : MonoBehaviour
 
 	public void InsertStuff(string Operation)
 	{
-		List<string> SelectedExpression = new List<string>();
+		List<string> SelectedExpression = SelectExpression(CursorPlace);
 		List<string> WrittenExpression = new List<string>();
 		int ProspectIndex = CursorIndex;
 		string prospectPlace = CursorPlace;
 		int SetCursorIndex = -1;
 		bool changedSpecial = false;
-
-
-		SelectedExpression = SelectExpression(CursorPlace);
 
 		for (int i = 0; i < SelectedExpression.Count; i++)
 		{
@@ -1508,11 +1496,9 @@ public class FormulaMaker : MonoBehaviour
 
 	public void Backspace(int InputSpecial)
 	{
-		List<string> SelectedExpression = new List<string>();
+		List<string> SelectedExpression = SelectExpression(CursorPlace);
 		List<string> WrittenExpression = new List<string>();
 		int ProspectIndex = CursorIndex;
-
-		SelectedExpression = SelectExpression(CursorPlace);
 
 		bool changedSpecial = false;
 		for (int i = 0; i < SelectedExpression.Count; i++)
@@ -1541,8 +1527,7 @@ public class FormulaMaker : MonoBehaviour
 		{
 			if (WrittenExpression[ProspectIndex - 1] != "(" && WrittenExpression[ProspectIndex - 1] != ")")
 			{
-				float shouldntThisBeATry = 0.0f;
-				if (WrittenExpression[ProspectIndex - 1].Contains("@") && float.TryParse(WrittenExpression[ProspectIndex - 1].Replace("@", string.Empty), out shouldntThisBeATry))
+				if (WrittenExpression[ProspectIndex - 1].Contains("@") && float.TryParse(WrittenExpression[ProspectIndex - 1].Replace("@", string.Empty), out _))
 				{
 					//This means the removed part is a vector
 
@@ -1753,8 +1738,7 @@ public class FormulaMaker : MonoBehaviour
 		{
 			if (WrittenExpression[0] != "(" && WrittenExpression[0] != ")" && WrittenExpression[0] != "^")
 			{
-				float shouldntThisBeATry = 0.0f;
-				if (WrittenExpression[0].Contains("@") && float.TryParse(WrittenExpression[0].Replace("@", string.Empty), out shouldntThisBeATry))
+				if (WrittenExpression[0].Contains("@") && float.TryParse(WrittenExpression[0].Replace("@", string.Empty), out _))
 				{
 					//This means the removed part is a vector
 
@@ -1959,7 +1943,7 @@ public class FormulaMaker : MonoBehaviour
 				IssueManager.Main.CreateIssue("There is a function with this name.", 3);
 				return;
 			}
-			else if (float.TryParse(VarName, out float ooh))
+			else if (float.TryParse(VarName, out _))
 			{
 				IssueManager.Main.CreateIssue("The variable name must contain letters.", 3);
 				return;
@@ -2171,8 +2155,7 @@ public class FormulaMaker : MonoBehaviour
 			}
 			else if (Array.IndexOf(ShuntingYardCalculator.Functions, Check[i]) < 0 && Array.IndexOf(ShuntingYardCalculator.Operators, Check[i]) < 0 && Check[i] != "(" && Check[i] != ")")
 			{
-				float shouldntThisBeATry = 0.0f;
-				if (! float.TryParse(Check[i].Replace("@", string.Empty), out shouldntThisBeATry))
+				if (! float.TryParse(Check[i].Replace("@", string.Empty), out _))
 				{
 					if (i < BreakPop)
 					{

@@ -226,7 +226,7 @@ public class ObjectManager : MonoBehaviour
             else if (variable.Type == Variable.VariableType.Displacement)
             {
                 // The vector from the primary target to the secondary target.
-                variable.VectorValue = (Vector2)(variable.SecondaryTarget.position - variable.PrimaryTarget.position);
+                variable.VectorValue = variable.SecondaryTarget.position - variable.PrimaryTarget.position;
             }
         }
 
