@@ -39,9 +39,9 @@ public class FormulaTests
             else p.Do("click " + (char.IsDigit(k[0]) ? "VarBar/VarButton[" + k + "]/Button" : k));
     }
 
-    // Job 9: the dialog makes a scalar m with subscript 1; Vector clears and locks the subscript.
+    // The dialog makes a scalar m with subscript 1; Vector clears and locks the subscript.
     [Fact]
-    public void Job09_CreateVariable()
+    public void CreateVariable()
     {
         Player p = Game.Level();
         p.Do("click Canvas/NewVar");
@@ -66,9 +66,9 @@ public class FormulaTests
         NoErrors();
     }
 
-    // Job 10: number, variable, operator, function, Undo, Redo, a cover moving the cursor, tabs.
+    // Number, variable, operator, function, Undo, Redo, a cover moving the cursor, tabs.
     [Fact]
-    public void Job10_EditFormula()
+    public void EditFormula()
     {
         Player p = NewVar(Game.Level(), "X");
         Keys(p, "#3 Ops/Plus 4 Functions/Sin");
@@ -94,10 +94,10 @@ public class FormulaTests
         NoErrors();
     }
 
-    // Job 11: Cancel adds nothing; Accept stores a vector G = F + (m, 2) with its parts, sources and postfix queue;
+    // Cancel adds nothing; Accept stores a vector G = F + (m, 2) with its parts, sources and postfix queue;
     // Y = a comes directly from a alone, and through a from F and m.
     [Fact]
-    public void Job11_AcceptOrCancelFormula()
+    public void AcceptOrCancelFormula()
     {
         Player p = NewVar(Game.Level(), "X");
         Keys(p, "#3 Editor/Cancel");
@@ -125,9 +125,9 @@ public class FormulaTests
         NoErrors();
     }
 
-    // Job 19: a message shows for its seconds, then hides; a new one replaces it and its time starts over.
+    // A message shows for its seconds, then hides; a new one replaces it and its time starts over.
     [Fact]
-    public void Job19_Messages()
+    public void Messages()
     {
         Player p = Game.Level();
         p.Do("click Canvas/NewVar");

@@ -16,9 +16,9 @@ public class LevelTests
         new Variable(s, Variable.VariableType.Constant, f.Split(' ').ToList(), new List<VectorVar>(), false, vector, Vector2.zero, false, false, false, "")
             { FormulaQueue = Q(f), DerivedFrom = from.ToList() };
 
-    // Job 12: the panel lists computed values; an entry reopens the editor and accepting updates that variable.
+    // The panel lists computed values; an entry reopens the editor and accepting updates that variable.
     [Fact]
-    public void Job12_VariableValues()
+    public void VariableValues()
     {
         Player p = Game.Level();
         Assert.Equal(new[] { "F = (20, 0)", "v = (2, 0)", "d", "m = 2", "L = 18", "a = 10", "f = (-1, 0)", "T = 24" }, Enumerable.Range(0, 8).Select(k => Entry(p, k)));
@@ -42,9 +42,9 @@ public class LevelTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 13: play gives velocity and mass, the forces push the box; stop brings it back.
+    // Play gives velocity and mass, the forces push the box; stop brings it back.
     [Fact]
-    public void Job13_SimulateAndStop()
+    public void SimulateAndStop()
     {
         Player p = Game.Level();
         p.Do("click Canvas/Play");

@@ -36,7 +36,7 @@ public class MenuTests
 
     // A first start saves one false a level under "save"; a later start loads the progress.
     [Fact]
-    public void Job01_SavedProgress()
+    public void SavedProgress()
     {
         Player p = Game.Start();
         PlayerData pd = Saved();
@@ -53,7 +53,7 @@ public class MenuTests
 
     // A first Play opens the intro; Continue saves Opened 1 and ends on the tutorials; tabs; the menu opens on Area's tab.
     [Fact]
-    public void Job02_StartButtonAndTabs()
+    public void StartButtonAndTabs()
     {
         Player p = Game.Start();
         Assert.Equal("Start", Tab());
@@ -93,7 +93,7 @@ public class MenuTests
 
     // A new level loads; a completed one asks Replay, Experiment or back.
     [Fact]
-    public void Job03_LevelSelect()
+    public void LevelSelect()
     {
         Player p = Menu(3);
         p.Do("click Canvas/Levels/List/Level4");
@@ -142,7 +142,7 @@ public class MenuTests
 
     // Back in a level sets Area 2 and the half transition ends in the menu on the levels tab.
     [Fact]
-    public void Job04_BackToMenu()
+    public void BackToMenu()
     {
         Player p = Menu(3);
         p.Do("click Canvas/Levels/List/Level4");
@@ -174,7 +174,7 @@ public class MenuTests
 
     // Reset shows the dialog mid transition; No hides it and ends on settings; Yes clears the progress.
     [Fact]
-    public void Job05_ResetProgress()
+    public void ResetProgress()
     {
         Player p = Menu(4, 4);
         p.Do("click Canvas/Settings/Reset");
@@ -224,7 +224,7 @@ public class MenuTests
 
     // Completing levels 4 to 9 shows the congratulations at the next start, once; OK hides it.
     [Fact]
-    public void Job06_Congratulations()
+    public void Congratulations()
     {
         Player p = Game.Start();
         for (int i = 4; i < 10; i++) p.Do("complete " + i);
@@ -254,7 +254,7 @@ public class MenuTests
 
     // Website, Rate and Email print their URLs.
     [Fact]
-    public void Job07_Links()
+    public void Links()
     {
         Player p = Menu(4);
         foreach (string b in new[] { "Website", "Rate", "Email" }) p.Do("click Canvas/Settings/" + b);
@@ -268,7 +268,7 @@ public class MenuTests
 
     // Quick: bars cross, act at half time, end off screen; half: bars stop covering until the next half or a scene load.
     [Fact]
-    public void Job08_Transitions()
+    public void Transitions()
     {
         Player p = Game.Start();
         int acts = 0;

@@ -23,7 +23,7 @@ public class WorldTests
 
     // The planet pulls the player; Horizontal walks round it, Space jumps, pressed once on a frame without a physics step too; touching lands.
     [Fact]
-    public void Job14_GravityAndWalking()
+    public void GravityAndWalking()
     {
         Player p = Game.Level(2);
         Rigidbody2D body = p.Find("Player").GetComponent<Rigidbody2D>();
@@ -50,7 +50,7 @@ public class WorldTests
 
     // Dragging pans the camera, the wheel zooms it and the scale text follows; no pan from over the UI.
     [Fact]
-    public void Job15_Camera()
+    public void CameraPanAndZoom()
     {
         Player p = Game.Level(2);
         Transform cam = Camera.main.transform;
@@ -99,7 +99,7 @@ public class WorldTests
     // The force arrow and the length bar sit on the box, scale with the zoom, take their colours and hide;
     // the arrow also hides while F is switched off (zero) in the Finish zone, and is back after stop.
     [Fact]
-    public void Job16_Overlays()
+    public void Overlays()
     {
         Player p = Game.Level(2);
         GameObject arrow = p.Find("Canvas/Overlays/F Arrow"), bar = p.Find("Canvas/Overlays/L Bar");
@@ -166,7 +166,7 @@ public class WorldTests
 
     // The tutorial moves on as the player does each step.
     [Fact]
-    public void Job17_Tutorial()
+    public void TutorialSteps()
     {
         Player p = ToNumberStep();
         p.Do("type Number 0");
@@ -194,7 +194,7 @@ public class WorldTests
 
     // The menu's arrows turn and change colour as the sources move.
     [Fact]
-    public void Job18_VectorField()
+    public void VectorFieldArrows()
     {
         Player p = Game.Start();
         Transform[] arrows = p.Find("Canvas/Field").transform.Cast<Transform>().Where(t => t.name.StartsWith("Arrow")).ToArray();
