@@ -1985,9 +1985,9 @@ public class FormulaMaker : MonoBehaviour
 			}
 			else
 			{
-				float i = float.Parse(UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text);
-				float h = float.Parse(UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text);
-				ObjectManager.Main.Variables.Add(new Variable(VarName, Variable.VariableType.Constant, i + ((h - i) / 2), i, h, Vector2.zero, true, false, false, string.Empty));
+				float Lower = float.Parse(UIObjects[21].transform.GetChild(7).GetComponent<InputField>().text);
+				float Higher = float.Parse(UIObjects[21].transform.GetChild(8).GetComponent<InputField>().text);
+				ObjectManager.Main.Variables.Add(new Variable(VarName, Variable.VariableType.Constant, Lower + ((Higher - Lower) / 2), Lower, Higher, Vector2.zero, true, false, false, string.Empty));
 				ObjectManager.Main.SetupVariables();
 
 				UIObjects[21].transform.DOScale(0, 0.2f).OnComplete(delegate ()
@@ -2275,47 +2275,47 @@ public class FormulaMaker : MonoBehaviour
 		{
 			return;
 		}
-		Vector2 CanvasSize = new Vector2(UIObjects[21].GetComponent<RectTransform>().rect.width, UIObjects[21].GetComponent<RectTransform>().rect.height);
+		Vector2 PanelSize = new Vector2(UIObjects[21].GetComponent<RectTransform>().rect.width, UIObjects[21].GetComponent<RectTransform>().rect.height);
 
 		//Set Variable Symbol_____________________________________________________
-		float Padding = CanvasSize.y * 0.4f / 5;
-		float VecSetHeight = (CanvasSize.y - Padding * 5) / 4;
-		UIObjects[22].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.7f, VecSetHeight);
+		float Padding = PanelSize.y * 0.4f / 5;
+		float VecSetHeight = (PanelSize.y - Padding * 5) / 4;
+		UIObjects[22].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.7f, VecSetHeight);
 		UIObjects[22].GetComponent<RectTransform>().anchoredPosition = new Vector2(Padding, -Padding);
 
-		UIObjects[22].transform.Find("text").GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.7f * 0.9f / UIObjects[22].transform.Find("text").localScale.x, UIObjects[22].transform.Find("text").GetComponent<RectTransform>().sizeDelta.y);
-		UIObjects[22].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.7f * 0.9f / UIObjects[22].transform.Find("ghost text").localScale.x, UIObjects[22].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta.y);
+		UIObjects[22].transform.Find("text").GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.7f * 0.9f / UIObjects[22].transform.Find("text").localScale.x, UIObjects[22].transform.Find("text").GetComponent<RectTransform>().sizeDelta.y);
+		UIObjects[22].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.7f * 0.9f / UIObjects[22].transform.Find("ghost text").localScale.x, UIObjects[22].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta.y);
 
 
-		UIObjects[27].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.3f, VecSetHeight);
-		UIObjects[27].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (CanvasSize.x - 3f * Padding) * 0.7f, -Padding);
+		UIObjects[27].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.3f, VecSetHeight);
+		UIObjects[27].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (PanelSize.x - 3f * Padding) * 0.7f, -Padding);
 
-		UIObjects[27].transform.Find("text").GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.3f * 0.9f / UIObjects[27].transform.Find("text").localScale.x, UIObjects[27].transform.Find("text").GetComponent<RectTransform>().sizeDelta.y);
-		UIObjects[27].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.3f * 0.9f / UIObjects[27].transform.Find("ghost text").localScale.x, UIObjects[27].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta.y);
+		UIObjects[27].transform.Find("text").GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.3f * 0.9f / UIObjects[27].transform.Find("text").localScale.x, UIObjects[27].transform.Find("text").GetComponent<RectTransform>().sizeDelta.y);
+		UIObjects[27].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.3f * 0.9f / UIObjects[27].transform.Find("ghost text").localScale.x, UIObjects[27].transform.Find("ghost text").GetComponent<RectTransform>().sizeDelta.y);
 
 
 		//Variable or Vector_____________________________________________________
-		UIObjects[23].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) / 2, VecSetHeight);
+		UIObjects[23].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) / 2, VecSetHeight);
 		UIObjects[23].GetComponent<RectTransform>().anchoredPosition = new Vector2(Padding , -(2f * Padding + VecSetHeight));
 
-		UIObjects[24].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) / 2, VecSetHeight);
-		UIObjects[24].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (CanvasSize.x - 3f * Padding) / 2, -(2f * Padding + VecSetHeight));
+		UIObjects[24].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) / 2, VecSetHeight);
+		UIObjects[24].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (PanelSize.x - 3f * Padding) / 2, -(2f * Padding + VecSetHeight));
 
 		//Slider_____________________________________________________________________
-		UIObjects[25].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.7f, VecSetHeight);
+		UIObjects[25].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.7f, VecSetHeight);
 		UIObjects[25].GetComponent<RectTransform>().anchoredPosition = new Vector2(Padding, -(Padding * 4f + 3f * VecSetHeight));
 
-		UIObjects[26].GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 3f * Padding) * 0.3f, VecSetHeight);
-		UIObjects[26].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (CanvasSize.x - 3f * Padding) * 0.7f, -(Padding * 4f + 3f * VecSetHeight));
+		UIObjects[26].GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 3f * Padding) * 0.3f, VecSetHeight);
+		UIObjects[26].GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (PanelSize.x - 3f * Padding) * 0.7f, -(Padding * 4f + 3f * VecSetHeight));
 
-		UIObjects[21].transform.GetChild(6).GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 4f * Padding) * 0.25f, VecSetHeight);
+		UIObjects[21].transform.GetChild(6).GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 4f * Padding) * 0.25f, VecSetHeight);
 		UIObjects[21].transform.GetChild(6).GetComponent<RectTransform>().anchoredPosition = new Vector2(Padding, -(3f * Padding + 2f * VecSetHeight));
 
-		UIObjects[21].transform.GetChild(7).GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 4f * Padding) * 0.375f, VecSetHeight);
-		UIObjects[21].transform.GetChild(7).GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (CanvasSize.x - 4f * Padding) * 0.25f, -(3f * Padding + 2f * VecSetHeight));
+		UIObjects[21].transform.GetChild(7).GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 4f * Padding) * 0.375f, VecSetHeight);
+		UIObjects[21].transform.GetChild(7).GetComponent<RectTransform>().anchoredPosition = new Vector2(2f * Padding + (PanelSize.x - 4f * Padding) * 0.25f, -(3f * Padding + 2f * VecSetHeight));
 
-		UIObjects[21].transform.GetChild(8).GetComponent<RectTransform>().sizeDelta = new Vector2((CanvasSize.x - 4f * Padding) * 0.375f, VecSetHeight);
-		UIObjects[21].transform.GetChild(8).GetComponent<RectTransform>().anchoredPosition = new Vector2(3f * Padding + (CanvasSize.x - 4f * Padding) * 0.25f + (CanvasSize.x - 4f * Padding) * 0.375f, -(3f * Padding + 2f * VecSetHeight));
+		UIObjects[21].transform.GetChild(8).GetComponent<RectTransform>().sizeDelta = new Vector2((PanelSize.x - 4f * Padding) * 0.375f, VecSetHeight);
+		UIObjects[21].transform.GetChild(8).GetComponent<RectTransform>().anchoredPosition = new Vector2(3f * Padding + (PanelSize.x - 4f * Padding) * 0.25f + (PanelSize.x - 4f * Padding) * 0.375f, -(3f * Padding + 2f * VecSetHeight));
 
 		CreateVarSet = true;
 	}
