@@ -65,7 +65,7 @@ public class TutorialOne : MonoBehaviour
         });
     }
 
-    IEnumerator WaitToLol()
+    IEnumerator WaitToVariableButton()
     {
         yield return new WaitForSeconds(0.3f);
 
@@ -113,7 +113,7 @@ public class TutorialOne : MonoBehaviour
         else if (Tutorial.Main.TutorialIndex == 11)
         {
             Important[1].GetComponent<Button>().interactable = false;
-            StartCoroutine(WaitToLol());
+            StartCoroutine(WaitToVariableButton());
         }
     }
 }
